@@ -3,8 +3,6 @@
 using System.Text.RegularExpressions;
 using NextUI.Core.Icons;
 
-#pragma warning disable format
-#pragma warning disable CA1861
 namespace NextUI.Icons.FontAwesomePro
 {
     internal static partial class FontAwesomeProIconCatalog
